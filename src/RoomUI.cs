@@ -1,0 +1,206 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class RoomUI : MonoBehaviour
+{
+    [SerializeField] private float maxScale = 4f;
+    [SerializeField] private float speed = 1f;
+    private Vector3 targetPosition = new Vector3(0, 100, 0);
+
+    [HideInInspector] public GameObject roomPrefab;
+
+    private GameObject cardReference;
+
+    private Vector3 originalLocalPosition;
+    private Vector3 targetLocalPosition;
+
+    private Transform originalParent;
+
+    private float originalWorldScale;
+    private float originalLocalScale;
+    private float targetScale;
+    private float currentDeg = 0;
+
+    private Vector3 toTargetVector;
+
+    private bool movetToShowToggle = false;
+    private bool resetToggle = false;
+    private int cardType; //[0] = tiles, [1] = effects
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        // Assumes this UI sits two levels under the card object.
+        cardReference = transform.parent.parent.gameObject;
+
+        originalParent = this.transform.parent;
+        originalLocalPosition = this.transform.localPosition;
+
+        this.transform.parent = originalParent.parent.parent.parent;
+
+        this.transform.parent = originalParent;
+
+        toTargetVector = targetPosition - originalLocalPosition;
+
+        gameObject.GetComponent<UnityEngine.UI.Image>().raycastTarget = false;
+    }
+
+    private void MoveToShow()
+    {
+        resetToggle = false;
+
+        gameObject.GetComponent<UnityEngine.UI.Image>().raycastTarget = true;
+
+        Vector3 oP = new Vector3();
+
+        // First frame of the show animation: moves to a higher parent and saves scale there.
+        if (currentDeg == 0)
+        {
+            originalLocalScale = this.transform.localScale.x;
+            this.transform.parent = this.transform.parent.parent.parent.parent;
+            oP = this.transform.localPosition;
+            this.transform.rotation = Quaternion.identity;
+            originalWorldScale = this.transform.localScale.x;
+        }
+
+        if (currentDeg < 90)
+        {
+            // Equality with 90 below works only if speed divides 90 evenly; otherwise the toggle
+            // never clears.
+            currentDeg += speed;
+
+            //x = sin (currentDeg)
+            float tmp = Mathf.Sin(currentDeg * Mathf.Deg2Rad);
+
+            // oP is only set on the first frame; later frames use zero as the base.
+            this.transform.localPosition = oP + tmp * toTargetVector;
+
+            //Scale
+            float targetScale = originalWorldScale + tmp * (maxScale - originalWorldScale);
+
+            this.transform.localScale = new Vector3(targetScale,targetScale,targetScale);
+        }
+
+        if (currentDeg == 90)
+        {
+            movetToShowToggle = false;
+        }
+    }
+    
+    private void ResetPosition()
+    {
+        movetToShowToggle = false;
+
+        gameObject.GetComponent<UnityEngine.UI.Image>().raycastTarget = false;
+
+        // On the first reset frame, return to the original parent and record the current pose as
+        // the start.
+        if (currentDeg == 90)
+        {
+            this.transform.parent = originalParent;
+            targetLocalPosition = this.transform.localPosition;
+            targetScale = this.transform.localScale.x;
+        }
+
+        if (currentDeg > 0)
+        {
+            currentDeg -= speed;
+
+            //x = sin (currentDeg)
+            float tmp = Mathf.Sin(currentDeg * Mathf.Deg2Rad);
+
+            this.transform.localPosition = originalLocalPosition + tmp * targetLocalPosition;
+
+            //Scale
+            float scale = originalLocalScale + tmp * (targetScale - originalLocalScale);
+
+            this.transform.localScale = new Vector3(scale,scale,scale);
+        }
+
+        if (currentDeg == 0)
+        {
+            this.transform.parent = originalParent;
+            this.transform.localRotation = Quaternion.identity;
+            resetToggle = false;
+        }
+    }
+
+    public void Select()
+    {
+        movetToShowToggle = true;
+    }
+
+    public void Reset()
+    {
+        resetToggle = true;
+        
+        // Every child of "Entrance" must have an Entrance component.
+        foreach (Transform entrance in this.transform.Find("Entrance").transform)
+        {
+            entrance.GetComponent<Entrance>().Reset();
+        }
+    }
+
+    public void CreateRoom()
+    {
+        Transform tmp = cardReference.transform.Find("Effects");
+        // The card can't become a room until all its effects are used.
+        if (tmp.GetComponent<CardEffects>().AllEffectUsed() == false)
+        {
+            return;
+        }
+
+        GameObject.Find("RoomBuilder").gameObject.GetComponent<RoomBuilderController>().HideUI();
+
+        this.transform.parent = originalParent;
+        tmp.GetComponent<CardEffects>().DeselectCard(); //Reference from card to deselecct
+
+        GameObject newTile = Instantiate(roomPrefab);
+
+        newTile.GetComponent<Room>().SetCardReference(this.transform.parent.parent.gameObject);
+
+        // Room number is the first character of the instantiated name and must be a digit, or
+        // int.Parse throws.
+        newTile.GetComponent<Room>().SetRoomNumber(int.Parse(newTile.name[0].ToString()));
+
+        int i = 0;
+        // Entrances are matched to Room.Entrance by child order.
+        foreach (Transform entrance in this.transform.Find("Entrance").transform)
+        {
+			if (entrance.GetComponent<Entrance>().IsActive()){
+				newTile.GetComponent<Room>().SetEntrance(i);
+			}
+			else {
+				newTile.GetComponent<Room>().RemoveEntrance(i);
+			}
+
+            i++;
+        }
+
+        foreach (Transform effect in this.transform.parent.parent.Find("Effects").transform)
+        {
+            newTile.GetComponent<Room>().SetEffects(effect.gameObject, effect.GetComponent<EffectUI>().GetEffectPosition());
+        }
+
+        Reset();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (movetToShowToggle == true)
+        {
+            MoveToShow();
+        } else if (resetToggle == true)
+        {
+            ResetPosition();
+        }
+    }
+
+    public string CardType(){
+        if (cardType == 0) return "Tiles";
+        if (cardType == 1) return "Effects";
+
+        return ("Unknown");
+    }
+}
