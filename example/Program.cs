@@ -85,9 +85,9 @@ public static class Program
 
     static void Say(string step) => Console.WriteLine($"[{ActiveScene()}] {step}");
 
-    static string Energy() => GameObject.Find("DM Energy").GetComponent<TextMeshProUGUI>().text;
+    public static string Energy() => GameObject.Find("DM Energy").GetComponent<TextMeshProUGUI>().text;
 
-    static Card[] Hand(CardDeckController deck) => deck.transform.Cast<Transform>().Select(c => c.GetComponent<Card>()).ToArray();
+    public static Card[] Hand(CardDeckController deck) => deck.transform.Cast<Transform>().Select(c => c.GetComponent<Card>()).ToArray();
 
     static string Describe(GameObject tile)
     {
@@ -96,7 +96,7 @@ public static class Program
     }
 
     // Points the mouse at a world position through the main camera.
-    static void MoveMouse(float x, float y)
+    public static void MoveMouse(float x, float y)
     {
         Camera camera = Camera.main;
         float pixels = Screen.height / (2 * camera.orthographicSize);

@@ -26,6 +26,7 @@ public class CardEffects : MonoBehaviour
               i--;
               continue;
             } else {
+                include[index] = true;
                 effectReference[i] = Instantiate(effects[index], transform, false);
                 effectReference[i].transform.localPosition = new Vector3(0,-heighDisplacement*i,0);
             }

@@ -193,6 +193,7 @@ public class Room : NetworkBehaviour
 
             //Remove self
             GameObject.Find("Deck Controller").GetComponent<CardDeckController>().RemoveCard(cardReference);
+            GameObject.Find("Deck Controller").GetComponent<CardDeckController>().PlayTilesCard();
             // Only the script goes; the tile object stays in the scene as placed.
             Destroy(this);
         }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -6,9 +7,10 @@ using Unity.Netcode;
 // The stand-in's world is static: one test at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Starts a scene of example/ as the game reaches it, and plays input between frames.
+// Starts a scene of example/ as the game reaches it, and plays the user's part between frames.
 static class Play
 {
+    // clients: 0 plays the client, else the host with that many clients connected.
     public static NetworkManager Load(string scene, int clients = 2)
     {
         Engine.Clear();
@@ -24,4 +26,78 @@ static class Play
     }
 
     public static string ActiveScene => SceneManager.GetActiveScene().name;
+    public static CardDeckController Deck => GameObject.Find("Deck Controller").GetComponent<CardDeckController>();
+    public static Card[] Hand => Program.Hand(Deck);
+    public static bool BuilderOpen => GameObject.Find("Grid") != null;
+
+    public static EffectUI[] Effects(Card card) =>
+        card.transform.Find("Effects").Cast<Transform>().Select(e => e.GetComponent<EffectUI>()).ToArray();
+
+    public static Transform Layout(Card card) => card.transform.Find("Rooms").Cast<Transform>().Single();
+
+    // The other player's End Turn reaches this one.
+    public static void OtherPlayerEndsTurn()
+    {
+        NetworkManager.Singleton.ReceiveRpc(Deck, "EndTurnClientRpc");
+        Engine.RunFrame();
+    }
+
+    // Opens the card, turns the given entrances on and latches its effects to cells 0, 4 and 8;
+    // gives the card's room preview.
+    public static RoomUI Prepare(Card card, params int[] entrances)
+    {
+        Transform layout = Layout(card), markers = layout.Find("Entrance");
+        EffectUI[] effects = Effects(card);
+        card.PointerClick();
+        Engine.RunFrames(91);
+        foreach (int entrance in entrances) markers.Cast<Transform>().ElementAt(entrance).GetComponent<Entrance>().OnClick();
+        for (int i = 0; i < effects.Length; i++)
+        {
+            Input.mousePosition = GameObject.Find("Grid").transform.Find((i * 4).ToString()).position;
+            effects[i].OnDrag();
+            Engine.RunFrame();
+            effects[i].OnRelease();
+        }
+        return layout.GetComponent<RoomUI>();
+    }
+
+    // Create Room: the tile made from the card, carried at (x, y).
+    public static GameObject Create(RoomUI preview, float x, float y)
+    {
+        GameObject.Find("RoomBuilder").GetComponent<RoomBuilderController>().CreateRoom();
+        GameObject tile = GameObject.Find(preview.roomPrefab.name + "(Clone)");
+        Carry(x, y);
+        return tile;
+    }
+
+    public static void Carry(float x, float y)
+    {
+        Program.MoveMouse(x, y);
+        Engine.RunFrames(2);
+    }
+
+    public static GameObject Place(Card card, float x, float y, params int[] entrances)
+    {
+        GameObject tile = Create(Prepare(card, entrances), x, y);
+        Click(0);
+        return tile;
+    }
+
+    public static void Click(int button, int frames = 1)
+    {
+        Input.SetMouseButton(button, true);
+        Engine.RunFrames(frames);
+        Input.SetMouseButton(button, false);
+        Engine.RunFrame();
+    }
+
+    public static void Press(KeyCode key, int frames = 1)
+    {
+        Input.SetKey(key, true);
+        Engine.RunFrames(frames);
+        Input.SetKey(key, false);
+        Engine.RunFrame();
+    }
+
+    public static bool IsWhite(GameObject tile) => tile.GetComponent<SpriteRenderer>().color == new Color(1, 1, 1, 1);
 }
