@@ -42,30 +42,45 @@ static class Play
         Engine.RunFrame();
     }
 
-    // Opens the card, turns the given entrances on and latches its effects to cells 0, 4 and 8;
-    // gives the card's room preview.
-    public static RoomUI Prepare(Card card, params int[] entrances)
+    // Clicks the card and waits until its room preview and effects have moved out.
+    public static (RoomUI preview, EffectUI[] effects) Open(Card card)
     {
-        Transform layout = Layout(card), markers = layout.Find("Entrance");
+        RoomUI preview = Layout(card).GetComponent<RoomUI>();
         EffectUI[] effects = Effects(card);
         card.PointerClick();
         Engine.RunFrames(91);
-        foreach (int entrance in entrances) markers.Cast<Transform>().ElementAt(entrance).GetComponent<Entrance>().OnClick();
-        for (int i = 0; i < effects.Length; i++)
-        {
-            Input.mousePosition = GameObject.Find("Grid").transform.Find((i * 4).ToString()).position;
-            effects[i].OnDrag();
-            Engine.RunFrame();
-            effects[i].OnRelease();
-        }
-        return layout.GetComponent<RoomUI>();
+        return (preview, effects);
+    }
+
+    public static void ClickEntrances(RoomUI preview, params int[] entrances)
+    {
+        foreach (int entrance in entrances)
+            preview.transform.Find("Entrance").Cast<Transform>().ElementAt(entrance).GetComponent<Entrance>().OnClick();
+    }
+
+    // Drags the effect onto a grid cell and releases it.
+    public static void Latch(EffectUI effect, int cell)
+    {
+        Input.mousePosition = GameObject.Find("Grid").transform.Find(cell.ToString()).position;
+        effect.OnDrag();
+        Engine.RunFrame();
+        effect.OnRelease();
+    }
+
+    // Opens the card, turns the given entrances on and latches its effects to cells 0, 4 and 8.
+    public static RoomUI Prepare(Card card, params int[] entrances)
+    {
+        (RoomUI preview, EffectUI[] effects) = Open(card);
+        ClickEntrances(preview, entrances);
+        for (int i = 0; i < effects.Length; i++) Latch(effects[i], i * 4);
+        return preview;
     }
 
     // Create Room: the tile made from the card, carried at (x, y).
-    public static GameObject Create(RoomUI preview, float x, float y)
+    public static GameObject Create(float x, float y)
     {
         GameObject.Find("RoomBuilder").GetComponent<RoomBuilderController>().CreateRoom();
-        GameObject tile = GameObject.Find(preview.roomPrefab.name + "(Clone)");
+        GameObject tile = GameObject.FindGameObjectsWithTag("room").Single(r => r.GetComponent<Room>() != null);
         Carry(x, y);
         return tile;
     }
@@ -78,7 +93,8 @@ static class Play
 
     public static GameObject Place(Card card, float x, float y, params int[] entrances)
     {
-        GameObject tile = Create(Prepare(card, entrances), x, y);
+        Prepare(card, entrances);
+        GameObject tile = Create(x, y);
         Click(0);
         return tile;
     }
