@@ -15,8 +15,8 @@ public static class Program
         Scenes.Register();
         SceneManager.LoadScene("Intro");
         Engine.RunFrames(60);
-        Say("Intro");
-        while (ActiveScene() == "Intro")
+        Say($"Slide 1 fades in: alpha {GameObject.Find("Slide 1").GetComponent<UnityEngine.UI.Image>().color.a:F2}");
+        for (int slide = 0; slide < 5 && ActiveScene() == "Intro"; slide++)
         {
             Input.SetKey(KeyCode.Space, true);
             Engine.RunFrame();

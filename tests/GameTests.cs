@@ -5,7 +5,7 @@ using Xunit;
 using UnityEngine;
 using TMPro;
 
-public class TurnTests
+public class GameTests
 {
     static P2 Player => GameObject.Find("Player 2").GetComponent<P2>();
 
