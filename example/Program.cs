@@ -40,9 +40,11 @@ public static class Program
         Card card = Hand(deck)[0];
         Transform layout = card.transform.Find("Rooms").Cast<Transform>().Single();
         EffectUI[] effects = card.transform.Find("Effects").Cast<Transform>().Select(e => e.GetComponent<EffectUI>()).ToArray();
+        Engine.RunFrames(120);
+        Say($"No card hovered for a second: the deck slides down to y {deck.transform.localPosition.y:F0}");
         card.PointerEnter();
-        Engine.RunFrames(30);
-        Say($"Hover card 1: its scale {card.transform.localScale.x:F2}");
+        Engine.RunFrames(61);
+        Say($"Hover card 1: its scale {card.transform.localScale.x:F2}; the deck back at y {deck.transform.localPosition.y:F0}");
         card.PointerClick();
         card.PointerExit();
         Engine.RunFrames(91);
