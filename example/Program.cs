@@ -38,8 +38,8 @@ public static class Program
         CardDeckController deck = GameObject.Find("Deck Controller").GetComponent<CardDeckController>();
         Say($"{Energy()}; {Hand(deck).Length} cards in hand; my turn: {deck.IsPlayerTurn()}");
         Card card = Hand(deck)[0];
-        Transform layout = card.transform.Find("Rooms").Cast<Transform>().Single();
-        EffectUI[] effects = card.transform.Find("Effects").Cast<Transform>().Select(e => e.GetComponent<EffectUI>()).ToArray();
+        Transform layout = Layout(card);
+        EffectUI[] effects = Effects(card);
         Engine.RunFrames(120);
         Say($"No card hovered for a second: the deck slides down to y {deck.transform.localPosition.y:F0}");
         card.PointerEnter();
@@ -90,6 +90,12 @@ public static class Program
     public static string Energy() => GameObject.Find("DM Energy").GetComponent<TextMeshProUGUI>().text;
 
     public static Card[] Hand(CardDeckController deck) => deck.transform.Cast<Transform>().Select(c => c.GetComponent<Card>()).ToArray();
+
+    // The card's room layout, while it is still on the card.
+    public static Transform Layout(Card card) => card.transform.Find("Rooms").Cast<Transform>().Single();
+
+    public static EffectUI[] Effects(Card card) =>
+        card.transform.Find("Effects").Cast<Transform>().Select(e => e.GetComponent<EffectUI>()).ToArray();
 
     static string Describe(GameObject tile)
     {

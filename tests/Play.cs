@@ -30,10 +30,8 @@ static class Play
     public static Card[] Hand => Program.Hand(Deck);
     public static bool BuilderOpen => GameObject.Find("Grid") != null;
 
-    public static EffectUI[] Effects(Card card) =>
-        card.transform.Find("Effects").Cast<Transform>().Select(e => e.GetComponent<EffectUI>()).ToArray();
-
-    public static Transform Layout(Card card) => card.transform.Find("Rooms").Cast<Transform>().Single();
+    public static EffectUI[] Effects(Card card) => Program.Effects(card);
+    public static Transform Layout(Card card) => Program.Layout(card);
 
     // The other player's End Turn reaches this one.
     public static void OtherPlayerEndsTurn()
