@@ -50,7 +50,7 @@ namespace UnityEngine
         static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 
         static List<BoxCollider2D> Colliders() =>
-            Engine.objects.Where(o => o.live).SelectMany(o => o.components.OfType<BoxCollider2D>()).Where(c => !c.destroyed).ToList();
+            Engine.objects.Where(o => o.live).SelectMany(o => o.components.OfType<BoxCollider2D>()).ToList();
 
         // After the Updates: pairs that start or stop overlapping get the trigger messages.
         internal static void Step()
