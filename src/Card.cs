@@ -11,10 +11,10 @@ public class Card : MonoBehaviour
     [SerializeField] float scaleSpeed = 1.5f;
     [SerializeField] float maxScale = 0.5f;
     /// <summary>
-    /// Starting both phase values at 180 means the card begins at sin(180) = 0, so there is no
-    /// extra scale or offset.
+    /// Starting the scale phase at 0 and the move phase at 180 means the card begins at sin = 0,
+    /// so there is no extra scale or offset.
     /// </summary>
-    private float currentScaleDeg = (float)180;
+    private float currentScaleDeg = (float)0;
     private float originalScale;
 
     private float currentDeg = (float)180;

@@ -96,9 +96,7 @@ public class CardDeckController : NetworkBehaviour
     {
         if(noCardsSelected){
             foreach(GameObject card in cardsReference){
-                // This return, not a continue, stops resetting the rest of the cards for this
-                // frame once a destroyed card is met.
-                if(card == null) return;
+                if(card == null) continue;
                 card.GetComponent<Card>().ResetPosition();
             }
         }
@@ -136,6 +134,7 @@ public class CardDeckController : NetworkBehaviour
         // Cards before the selected one move left and cards after it move right.
         for(int i = 0; i < cardsReference.Length; i++){
             if(obj == cardsReference[i]) isSelected = false;
+            else if(cardsReference[i] == null) continue;
             else if(isSelected) cardsReference[i].GetComponent<Card>().Move(Vector2.left);
             else cardsReference[i].GetComponent<Card>().Move(Vector2.right);
         }
@@ -209,7 +208,7 @@ public class CardDeckController : NetworkBehaviour
             // two new ones are added.
             foreach(GameObject card in cardsReference) 
             { 
-                if(card == null) return; 
+                if(card == null) continue; 
                 card.GetComponent<Card>().DecayCard(); 
             }
             waitingScreen.SetActive(false);

@@ -22,6 +22,7 @@ public class EffectUI : MonoBehaviour
     private float targetScale;
     private float currentDeg = (float)0;
     private Vector3 toTargetVector;
+    private Vector3 originalPositionNoRotation;
     private bool moveTosideToggle = false;
     private bool resetToggle = false;
     [SerializeField] float effectSpacing = 5;
@@ -52,9 +53,7 @@ public class EffectUI : MonoBehaviour
         resetToggle = false;
         startLatch = false;
         gameObject.GetComponent<Image>().raycastTarget = true;
-        Vector3 originalPositionNoRotation = new Vector3();
-        // Reparenting happens only on the first step; originalPositionNoRotation is rebuilt each
-        // call, so later frames start from zero instead of the stored position.
+        // Reparenting happens only on the first step, where the start position is kept.
         if(currentDeg == (float)0) {
             originalLocalScale = transform.localScale.x;
             transform.parent = transform.parent.parent.parent.parent;
@@ -67,7 +66,7 @@ public class EffectUI : MonoBehaviour
         if(currentDeg < (float)90) {
             currentDeg += speed;
             float sinT = Mathf.Sin(Mathf.PI / 180 * (currentDeg));
-            transform.localPosition = originalPositionNoRotation + sinT * toTargetVector;
+            transform.localPosition = originalPositionNoRotation + sinT * (toTargetVector - originalPositionNoRotation);
             float currentScale = originalWorldScale 
                 + sinT * (maxScale - originalWorldScale);
 
@@ -95,9 +94,7 @@ public class EffectUI : MonoBehaviour
         if(currentDeg > (float)0) {
             currentDeg -= speed;
             float sinT = Mathf.Sin(Mathf.PI / 180 * (currentDeg));
-            // targetLocalPosition is treated as an offset here, even though it was captured as an
-            // absolute position.
-            transform.localPosition = originalLocalPosition + sinT * targetLocalPosition;
+            transform.localPosition = originalLocalPosition + sinT * (targetLocalPosition - originalLocalPosition);
             float currentScale = originalLocalScale 
                 + sinT * (targetScale - originalLocalScale);
             transform.localScale = new Vector3(currentScale, currentScale, currentScale);

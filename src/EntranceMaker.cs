@@ -38,9 +38,7 @@ public class EntranceMaker : MonoBehaviour
                 isValid++;
             }
         }
-        else {
-            // This branch also catches same-parent exits from non-wall pieces, so an exit can add
-            // to the count without a matching enter.
+        else if(isWall) {
             if(other.gameObject.tag == "entrance")
                 isValid++;
         }

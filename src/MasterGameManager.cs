@@ -24,7 +24,7 @@ public class MasterGameManager : NetworkBehaviour
         P2.GetComponent<NetworkObject>().ChangeOwnership(1ul);
     }
 
-    [ServerRpc]
+    [ServerRpc(RequireOwnership = false)]
     public void BuildRoomServerRpc (int roomNumber, bool[] exits, int[] effects, Vector2 roomPosition,ulong excludePlayer){
         if (NetworkManager == null || !NetworkManager.IsListening) return;
         if (!IsValidRoomRequest(roomNumber, exits, effects)) return;
@@ -99,7 +99,9 @@ public class MasterGameManager : NetworkBehaviour
 			}
 		}
 
-        // Removes the Room script and entrance anchors so the copy stays a static tile.
+        // A frame later, once the entrances have opened the walls behind them, removes the Room
+        // script and entrance anchors so the copy stays a static tile.
+        yield return null;
         newRoom.GetComponent<Room>().DeleteScript();
 	}
 }

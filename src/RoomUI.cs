@@ -22,10 +22,11 @@ public class RoomUI : MonoBehaviour
     private float currentDeg = 0;
 
     private Vector3 toTargetVector;
+    private Vector3 oP;
 
     private bool movetToShowToggle = false;
     private bool resetToggle = false;
-    private int cardType; //[0] = tiles, [1] = effects
+    [SerializeField] private int cardType; //[0] = tiles, [1] = effects
 
     // Start is called before the first frame update
     void Start()
@@ -51,8 +52,6 @@ public class RoomUI : MonoBehaviour
 
         gameObject.GetComponent<UnityEngine.UI.Image>().raycastTarget = true;
 
-        Vector3 oP = new Vector3();
-
         // First frame of the show animation: moves to a higher parent and saves scale there.
         if (currentDeg == 0)
         {
@@ -72,8 +71,8 @@ public class RoomUI : MonoBehaviour
             //x = sin (currentDeg)
             float tmp = Mathf.Sin(currentDeg * Mathf.Deg2Rad);
 
-            // oP is only set on the first frame; later frames use zero as the base.
-            this.transform.localPosition = oP + tmp * toTargetVector;
+            // oP, kept from the first frame, eases to toTargetVector.
+            this.transform.localPosition = oP + tmp * (toTargetVector - oP);
 
             //Scale
             float targetScale = originalWorldScale + tmp * (maxScale - originalWorldScale);
@@ -109,7 +108,7 @@ public class RoomUI : MonoBehaviour
             //x = sin (currentDeg)
             float tmp = Mathf.Sin(currentDeg * Mathf.Deg2Rad);
 
-            this.transform.localPosition = originalLocalPosition + tmp * targetLocalPosition;
+            this.transform.localPosition = originalLocalPosition + tmp * (targetLocalPosition - originalLocalPosition);
 
             //Scale
             float scale = originalLocalScale + tmp * (targetScale - originalLocalScale);

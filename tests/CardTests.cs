@@ -31,15 +31,24 @@ public class CardTests
     public void ClickingATileCardOpensTheBuilderOnOnesOwnTurnAndARightClickCancels()
     {
         Play.Load("Game");
-        Card card = Play.Hand.First(c => Play.Effects(c).Length > 0);
+        Card card = Play.Hand.First(c => Play.Effects(c).Length == 2);
         Transform canvas = GameObject.Find("Canvas").transform, home = card.transform.Find("Effects");
-        (RoomUI preview, EffectUI[] effects) = Play.Open(card);
+        RoomUI preview = Play.Layout(card).GetComponent<RoomUI>();
+        EffectUI[] effects = Play.Effects(card);
+        Transform[] moving = effects.Select(e => e.transform).Append(preview.transform).ToArray();
+        // The preview and the effects set off from where they are, with no jump.
+        card.PointerClick();
+        Engine.RunFrame();
+        AssertMovesLittle(moving, Engine.RunFrame);
+        Engine.RunFrames(89);
         Assert.True(Play.BuilderOpen);
         Assert.Same(canvas, preview.transform.parent);
         Assert.Equal(4, preview.transform.localScale.x, 2);
+        Assert.Equal("(0.00, 100.00, 0.00)", preview.transform.localPosition.ToString());
         Assert.All(effects, e => Assert.True(e.transform.parent == canvas && e.transform.position.x > 1700));
 
-        Play.Click(1);
+        // They ease back from the side, with no jump.
+        AssertMovesLittle(effects.Select(e => e.transform).ToArray(), () => Play.Click(1));
         Assert.False(Play.BuilderOpen);
         Assert.All(effects, e => Assert.Same(home, e.transform.parent));
 
@@ -47,6 +56,14 @@ public class CardTests
         card.PointerClick();
         Engine.RunFrame();
         Assert.False(Play.BuilderOpen);
+    }
+
+    static void AssertMovesLittle(Transform[] moving, System.Action step)
+    {
+        Vector3[] before = moving.Select(t => t.position).ToArray();
+        step();
+        for (int i = 0; i < moving.Length; i++)
+            Assert.InRange(System.Math.Abs(moving[i].position.x - before[i].x) + System.Math.Abs(moving[i].position.y - before[i].y), 0, 40);
     }
 
     [Fact]

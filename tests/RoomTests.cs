@@ -115,6 +115,8 @@ public class RoomTests
         Assert.Null(room.GetComponent<Room>());
         Assert.Equal(new[] { "Entrance 0 (0.75, -1.50, 0.00)", "Entrance 3 (0.00, -2.25, 0.00)" }, Children(room, "Entrances"));
         Assert.Equal(new[] { "2(Clone) (-0.50, -1.00, 0.00)", "1(Clone) (0.50, -2.00, 0.00)" }, Children(room, "Effects"));
+        // Its entrances open the walls behind them, so Player 2 can walk through.
+        Assert.Equal(new[] { "Wall 1 (0.00, -0.75, 0.00)", "Wall 2 (-0.75, -1.50, 0.00)" }, Children(room, "Walls"));
         Assert.Null(GameObject.Find("0 Room(Clone)"));
     }
 }
