@@ -14,10 +14,10 @@ public class Card : MonoBehaviour
     /// Starting the scale phase at 0 and the move phase at 180 means the card begins at sin = 0,
     /// so there is no extra scale or offset.
     /// </summary>
-    private float currentScaleDeg = (float)0;
+    private float currentScaleDeg = 0;
     private float originalScale;
 
-    private float currentDeg = (float)180;
+    private float currentDeg = 180;
     [SerializeField] float maxPosition = 200f;
     [SerializeField] float moveSpeed = 1.5f;
     private float originalPosition;
@@ -66,7 +66,7 @@ public class Card : MonoBehaviour
 
     void UpdateDecay()
     {
-        transform.Find("Decay").GetComponent<TextMeshProUGUI>().SetText(decay.ToString());;
+        transform.Find("Decay").GetComponent<TextMeshProUGUI>().SetText(decay.ToString());
     }
 
     public void SetPosition(Vector3 newPos){
@@ -106,7 +106,7 @@ public class Card : MonoBehaviour
             // from this one.
             transform.parent.gameObject.GetComponent<CardDeckController>().CardSelected(gameObject);
             ResetPosition();
-            if(currentScaleDeg < (float)90){
+            if(currentScaleDeg < 90){
                 currentScaleDeg += scaleSpeed;
                 // The scale follows sin over 0..90 degrees, so growth eases out; with the defaults
                 // it peaks at originalScale + 0.5.
@@ -116,7 +116,7 @@ public class Card : MonoBehaviour
         } else {
             // When the pointer leaves, the phase runs back down to 0, giving an offset of sin(0) =
             // 0.
-            if(currentScaleDeg > (float)0){
+            if(currentScaleDeg > 0){
                 currentScaleDeg -= scaleSpeed;
                 float newScale = originalScale + Mathf.Sin(Mathf.PI / 180 * (currentScaleDeg)) * maxScale;
                 transform.localScale = new Vector3(newScale, newScale, newScale);
@@ -127,33 +127,33 @@ public class Card : MonoBehaviour
     public void Move(Vector2 direction){
         // Left and right neighbours are bounded to 90..270 degrees, so the offset stays within
         // plus or minus maxPosition (200 by default).
-        if(direction.x == (float)1){
-            if(currentDeg > (float)90)
+        if(direction.x == 1){
+            if(currentDeg > 90)
                 currentDeg -= moveSpeed;
-        } else if (direction.x == (float)-1){
-            if(currentDeg < (float)270)
+        } else if (direction.x == -1){
+            if(currentDeg < 270)
                 currentDeg += moveSpeed;
         }
 
         transform.localPosition = new Vector3(
             originalPosition + Mathf.Sin(Mathf.PI / 180 * (currentDeg)) * maxPosition,
             transform.localPosition.y,
-            (float)0
+            0
         );
     }
 
     public void ResetPosition(){
         // This steps toward 180, where the sine offset is zero; a moveSpeed that does not divide
         // evenly can make it oscillate around 180.
-        if(currentDeg > (float)180){
+        if(currentDeg > 180){
              currentDeg -= moveSpeed;
-        } else if (currentDeg < (float)180){
+        } else if (currentDeg < 180){
             currentDeg += moveSpeed;
         }
         transform.localPosition = new Vector3(
             originalPosition + Mathf.Sin(Mathf.PI / 180 * (currentDeg)) * maxPosition,
             transform.localPosition.y,
-            (float)0
+            0
         );
     }
 

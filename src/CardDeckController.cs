@@ -108,7 +108,7 @@ public class CardDeckController : NetworkBehaviour
             transform.localPosition = new Vector3(
                 transform.localPosition.x,
                 originalDeckPosition + Mathf.Sin(Mathf.PI / 180 * (currentDeg)) * hideDeckPosition,
-                (float)0
+                0
             );
         }
 
@@ -119,7 +119,7 @@ public class CardDeckController : NetworkBehaviour
             transform.localPosition = new Vector3(
                 transform.localPosition.x,
                 originalDeckPosition + Mathf.Sin(Mathf.PI / 180 * (currentDeg)) * hideDeckPosition,
-                (float)0
+                0
             );
         }
     }
@@ -163,9 +163,9 @@ public class CardDeckController : NetworkBehaviour
         float maxRotationAngle = maxRotation * numberOfCards;
         // Example: 5 cards gives a total spread of 15 degrees and a step of 3.75 degrees between
         // cards; one card gets no tilt.
-        float currentRotation = numberOfCards == (float)1 ? 0 : maxRotationAngle / ((float)numberOfCards - 1);
+        float currentRotation = numberOfCards == 1 ? 0 : maxRotationAngle / (numberOfCards - 1);
         // This centres the row, for example 5 cards with spacing 130 start at x = -260.
-        float currentPos = - (float)(spacing * (numberOfCards - 1)) / 2;
+        float currentPos = - spacing * (numberOfCards - 1) / 2;
 
         GameObject[] previousCards = cardsReference;
         cardsReference = new GameObject[numberOfCards];
@@ -181,17 +181,17 @@ public class CardDeckController : NetworkBehaviour
             float xPos = currentPos + spacing * i;
             // The heights trace half a sine arc, so the middle card sits highest. The 180/(n-1) is
             // integer division, so 4 cards use 60 degrees per step.
-            float yPos = numberOfCards == (float)1 ? 0 :
+            float yPos = numberOfCards == 1 ? 0 :
             Mathf.Sin(Mathf.PI / 180 * (180 / (numberOfCards - 1)) * i) * heighDisplacement;
-            float zRot = (maxRotationAngle / (float)2) + -currentRotation * i;
-            cardsReference[i].GetComponent<Card>().SetPosition(new Vector3(xPos, yPos, (float)0));
+            float zRot = (maxRotationAngle / 2) + -currentRotation * i;
+            cardsReference[i].GetComponent<Card>().SetPosition(new Vector3(xPos, yPos, 0));
             cardsReference[i].transform.rotation = Quaternion.Euler(new Vector3(0,0, zRot));
         }
     }
 
     IEnumerator HideDeck()
     {
-        yield return new WaitForSeconds((float)1);
+        yield return new WaitForSeconds(1);
         hideDeck = true;
     }
 

@@ -20,7 +20,7 @@ public class EffectUI : MonoBehaviour
     private float originalWorldScale;
     private float originalLocalScale;
     private float targetScale;
-    private float currentDeg = (float)0;
+    private float currentDeg = 0;
     private Vector3 toTargetVector;
     private Vector3 originalPositionNoRotation;
     private bool moveTosideToggle = false;
@@ -54,7 +54,7 @@ public class EffectUI : MonoBehaviour
         startLatch = false;
         gameObject.GetComponent<Image>().raycastTarget = true;
         // Reparenting happens only on the first step, where the start position is kept.
-        if(currentDeg == (float)0) {
+        if(currentDeg == 0) {
             originalLocalScale = transform.localScale.x;
             transform.parent = transform.parent.parent.parent.parent;
             originalPositionNoRotation = transform.localPosition;
@@ -63,7 +63,7 @@ public class EffectUI : MonoBehaviour
             originalWorldScale = transform.localScale.x;
         }
 
-        if(currentDeg < (float)90) {
+        if(currentDeg < 90) {
             currentDeg += speed;
             float sinT = Mathf.Sin(Mathf.PI / 180 * (currentDeg));
             transform.localPosition = originalPositionNoRotation + sinT * (toTargetVector - originalPositionNoRotation);
@@ -75,7 +75,7 @@ public class EffectUI : MonoBehaviour
         
         // An exact float check: speed has to divide 90 evenly, or the move never ends and never
         // latches.
-        if(currentDeg == (float)90){
+        if(currentDeg == 90){
             moveTosideToggle = false;
             latchPosition = transform.position;
             startLatch = true;
@@ -86,12 +86,12 @@ public class EffectUI : MonoBehaviour
         moveTosideToggle = false;
         startLatch = false;
         gameObject.GetComponent<Image>().raycastTarget = false;
-        if(currentDeg == (float)90){
+        if(currentDeg == 90){
             targetLocalPosition = transform.localPosition;
             targetScale = transform.localScale.x;
         }
 
-        if(currentDeg > (float)0) {
+        if(currentDeg > 0) {
             currentDeg -= speed;
             float sinT = Mathf.Sin(Mathf.PI / 180 * (currentDeg));
             transform.localPosition = originalLocalPosition + sinT * (targetLocalPosition - originalLocalPosition);
@@ -101,7 +101,7 @@ public class EffectUI : MonoBehaviour
         }
         
         // Reparenting is deferred until the animation has fully returned to 0.
-        if(currentDeg == (float)0){
+        if(currentDeg == 0){
             transform.parent = originalParent;
             transform.localRotation = Quaternion.identity;
             resetToggle = false;

@@ -13,9 +13,9 @@ public class HeroUI : MonoBehaviour
 
     public void SetMana(int mana,int maxMana)
     {
-        transform.Find("board").gameObject.GetComponent<TextMeshProUGUI>().SetText(mana.ToString() + " / " + maxMana.ToString());;
+        transform.Find("board").gameObject.GetComponent<TextMeshProUGUI>().SetText(mana.ToString() + " / " + maxMana.ToString());
         // The bar x scale is the mana fraction of the original; a maxMana of 0 gives NaN or
         // infinity.
-        transform.Find("bar").localScale = new Vector3(((float)mana/(float)maxMana)*originalScale,originalScale,originalScale);
+        transform.Find("bar").localScale = new Vector3(((float)mana/maxMana)*originalScale,originalScale,originalScale);
     }
 }
