@@ -93,7 +93,7 @@ public class Card : MonoBehaviour
         //If Tiles Card
         if(currentRoom.GetComponent<RoomUI>().CardType() == "Tiles" && transform.parent.GetComponent<CardDeckController>().CanPlayTilesCard()){
             // A tile card is only opened when the deck still has tile plays left this turn.
-            GameObject.Find("RoomBuilder").gameObject.GetComponent<RoomBuilderController>().ShowUI(gameObject);
+            GameObject.Find("RoomBuilder").GetComponent<RoomBuilderController>().ShowUI(gameObject);
             currentRoom.GetComponent<RoomUI>().Select();
             transform.Find("Effects").gameObject.GetComponent<CardEffects>().SelectCard();
         }
@@ -166,7 +166,7 @@ public class Card : MonoBehaviour
     {
         transform.Find("Effects").GetComponent<CardEffects>().DeselectCard();
         currentRoom.GetComponent<RoomUI>().Reset();
-        GameObject.Find("RoomBuilder").gameObject.GetComponent<RoomBuilderController>().HideUI();
+        GameObject.Find("RoomBuilder").GetComponent<RoomBuilderController>().HideUI();
     }
 
     public string CardType()=> currentRoom.GetComponent<RoomUI>().CardType();

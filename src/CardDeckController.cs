@@ -171,7 +171,7 @@ public class CardDeckController : NetworkBehaviour
         cardsReference = new GameObject[numberOfCards];
         int j = 0;
         foreach(GameObject card in previousCards){
-            if(card.gameObject != null){
+            if(card != null){
                 cardsReference[j] = card;
                 j++;
             }

@@ -14,7 +14,7 @@ public class DungeonMasterControls : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        cam = GameObject.FindWithTag("MainCamera").gameObject;
+        cam = GameObject.FindWithTag("MainCamera");
     }
 
     // Update is called once per frame

@@ -45,7 +45,7 @@ public class EffectUI : MonoBehaviour
         toTargetVector = targetPosition - originalLocalPosition * effectSpacing;
         gameObject.GetComponent<Image>().raycastTarget = false;
         // The prefab's name has to be an integer string, or int.Parse throws.
-        effectType =  int.Parse(effectPrefab.gameObject.name);
+        effectType = int.Parse(effectPrefab.name);
     }
 
     public int GetEffectType()=> effectType;

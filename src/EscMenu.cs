@@ -27,7 +27,7 @@ public class EscMenu : MonoBehaviour
             if(SceneManager.GetActiveScene().name != "MainMenu")
             {
                 // The back-to-main panel is never toggled in the main menu scene.
-                backToMain.SetActive(!backToMain.activeSelf.Equals(true));
+                backToMain.SetActive(!backToMain.activeSelf);
             }
         }
     }

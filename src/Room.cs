@@ -97,10 +97,10 @@ public class Room : NetworkBehaviour
         //* use 0.5f as half width as card shouldn't be rectangle
         float tmp = 0.5f;
         // Index to 3x3 grid, 0.5 apart from the top-left (-0.5, 0.5); e.g. index 5 gives (0.5, 0).
-        tmpEffect.transform.localPosition = new Vector3(-tmp + (index % 3) * 0.5f, tmp - Mathf.FloorToInt((index / 3)) * 0.5f, 0.0f);
+        tmpEffect.transform.localPosition = new Vector3(-tmp + (index % 3) * 0.5f, tmp - (index / 3) * 0.5f, 0.0f);
 
         //Set parent
-        tmpEffect.transform.parent = this.transform.Find("Effects").transform;
+        tmpEffect.transform.parent = this.transform.Find("Effects");
     }
 
     public void SetCardReference(GameObject cardReference)

@@ -134,7 +134,7 @@ public class RoomUI : MonoBehaviour
         resetToggle = true;
         
         // Every child of "Entrance" must have an Entrance component.
-        foreach (Transform entrance in this.transform.Find("Entrance").transform)
+        foreach (Transform entrance in this.transform.Find("Entrance"))
         {
             entrance.GetComponent<Entrance>().Reset();
         }
@@ -149,7 +149,7 @@ public class RoomUI : MonoBehaviour
             return;
         }
 
-        GameObject.Find("RoomBuilder").gameObject.GetComponent<RoomBuilderController>().HideUI();
+        GameObject.Find("RoomBuilder").GetComponent<RoomBuilderController>().HideUI();
 
         this.transform.parent = originalParent;
         tmp.GetComponent<CardEffects>().DeselectCard(); //Reference from card to deselecct
@@ -164,7 +164,7 @@ public class RoomUI : MonoBehaviour
 
         int i = 0;
         // Entrances are matched to Room.Entrance by child order.
-        foreach (Transform entrance in this.transform.Find("Entrance").transform)
+        foreach (Transform entrance in this.transform.Find("Entrance"))
         {
 			if (entrance.GetComponent<Entrance>().IsActive()){
 				newTile.GetComponent<Room>().SetEntrance(i);
@@ -176,7 +176,7 @@ public class RoomUI : MonoBehaviour
             i++;
         }
 
-        foreach (Transform effect in this.transform.parent.parent.Find("Effects").transform)
+        foreach (Transform effect in this.transform.parent.parent.Find("Effects"))
         {
             newTile.GetComponent<Room>().SetEffects(effect.gameObject, effect.GetComponent<EffectUI>().GetEffectPosition());
         }
