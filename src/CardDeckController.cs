@@ -130,12 +130,12 @@ public class CardDeckController : NetworkBehaviour
         // This cancels a pending hide so a hover within the one-second wait keeps the deck
         // visible.
         StopCoroutine(coroutine);
-        bool isSelected = true;
+        bool beforeSelected = true;
         // Cards before the selected one move left and cards after it move right.
         for(int i = 0; i < cardsReference.Length; i++){
-            if(obj == cardsReference[i]) isSelected = false;
+            if(obj == cardsReference[i]) beforeSelected = false;
             else if(cardsReference[i] == null) continue;
-            else if(isSelected) cardsReference[i].GetComponent<Card>().Move(Vector2.left);
+            else if(beforeSelected) cardsReference[i].GetComponent<Card>().Move(Vector2.left);
             else cardsReference[i].GetComponent<Card>().Move(Vector2.right);
         }
     }

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class EntranceMaker : MonoBehaviour
 {
-    private int isValid = 0;
+    private int overlapScore = 0;
     public bool isWall;
 
 
@@ -16,14 +16,14 @@ public class EntranceMaker : MonoBehaviour
                 // An overlapping piece from the same room is destroyed rather than counted.
                 Destroy(other.gameObject);
             }else if(other.gameObject.tag == "entrance") {
-                isValid++;
+                overlapScore++;
             } else if (other.gameObject.tag == "walls") {
-                isValid--;
+                overlapScore--;
             }
         }
         else {
             if(other.gameObject.tag == "entrance")
-                isValid--;
+                overlapScore--;
         }
         
     }
@@ -32,24 +32,24 @@ public class EntranceMaker : MonoBehaviour
 
         if(!isWall && !SameParent(other)){
             if(other.gameObject.tag == "entrance") {
-                isValid--;
+                overlapScore--;
             }
             else if (other.gameObject.tag == "walls") {
-                isValid++;
+                overlapScore++;
             }
         }
         else if(isWall) {
             if(other.gameObject.tag == "entrance")
-                isValid++;
+                overlapScore++;
         }
         
     }
 
-    public bool IsValid() => isValid >= 0;
+    public bool IsValid() => overlapScore >= 0;
     /// <summary>
     /// Exactly one foreign entrance and no walls overlapping.
     /// </summary>
-    public bool IsAttatchedToEntrance() => isValid == 1;
+    public bool IsAttatchedToEntrance() => overlapScore == 1;
     private bool SameParent(Collider2D other)=> other.transform.parent //If Not Wall
         && other.transform.parent.parent // Has room parent
         && other.transform.parent.parent 

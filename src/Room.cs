@@ -27,7 +27,7 @@ public class Room : NetworkBehaviour
     /// <summary>
     /// Number of other "room" triggers overlapping; placement needs 0.
     /// </summary>
-    private int isValid = 0;
+    private int roomOverlaps = 0;
 
     private int roomNumber = 0;
 
@@ -91,16 +91,16 @@ public class Room : NetworkBehaviour
         }
 
         //Instantiate
-        GameObject tmpEffect = Instantiate(effect.GetComponent<EffectUI>().effectPrefab, this.transform,false);
+        GameObject newEffect = Instantiate(effect.GetComponent<EffectUI>().effectPrefab, this.transform,false);
 
         //Set position (0-off set from Room pivot) + column*(half column width) + column (offset base on column using floor function) * half row height 
         //* use 0.5f as half width as card shouldn't be rectangle
-        float tmp = 0.5f;
+        float halfWidth = 0.5f;
         // Index to 3x3 grid, 0.5 apart from the top-left (-0.5, 0.5); e.g. index 5 gives (0.5, 0).
-        tmpEffect.transform.localPosition = new Vector3(-tmp + (index % 3) * 0.5f, tmp - (index / 3) * 0.5f, 0.0f);
+        newEffect.transform.localPosition = new Vector3(-halfWidth + (index % 3) * 0.5f, halfWidth - (index / 3) * 0.5f, 0.0f);
 
         //Set parent
-        tmpEffect.transform.parent = this.transform.Find("Effects");
+        newEffect.transform.parent = this.transform.Find("Effects");
     }
 
     public void SetCardReference(GameObject cardReference)
@@ -137,30 +137,30 @@ public class Room : NetworkBehaviour
         }
 
         // Check if the tiles are inside area
-        bool tmp = true;
+        bool entrancesValid = true;
         int connectCount = 0;
         foreach (GameObject entrance in this.Entrance) {
             if (entrance == null){
                 continue;
             }
-            tmp =  tmp && entrance.GetComponent<EntranceMaker>().IsValid();
+            entrancesValid = entrancesValid && entrance.GetComponent<EntranceMaker>().IsValid();
             // Entrance connection
             if (entrance.GetComponent<EntranceMaker>().IsAttatchedToEntrance()){ connectCount++; }
         }
         // At least one entrance must attach to an existing entrance, or the tile is invalid.
-        if (connectCount == 0) { tmp = false; }
+        if (connectCount == 0) { entrancesValid = false; }
 
-        bool tmpWall = true;
+        bool wallsValid = true;
         foreach (GameObject wall in Walls)
         {
             if (wall == null)
             {
                 continue;
             }
-            tmpWall = tmpWall && wall.GetComponent<EntranceMaker>().IsValid();
+            wallsValid = wallsValid && wall.GetComponent<EntranceMaker>().IsValid();
         }
         //Set color at current position
-        if ((isValid == 0) && (tmp) && (tmpWall) == true)
+        if ((roomOverlaps == 0) && entrancesValid && wallsValid)
         {
             gameObject.GetComponent<SpriteRenderer>().color = new Color(1.0f, 1.0f, 1.0f, 1f);
         }
@@ -170,7 +170,7 @@ public class Room : NetworkBehaviour
         }
 
         //Send to place
-        if (Input.GetMouseButton(0) && (isValid == 0) && (tmp) && (tmpWall))
+        if (Input.GetMouseButton(0) && (roomOverlaps == 0) && entrancesValid && wallsValid)
         {
             // Clear the hand first so the deck no longer points at this tile.
             GameObject.Find("Deck Controller").GetComponent<CardDeckController>().SetOnHandReferenct(null);
@@ -219,14 +219,14 @@ public class Room : NetworkBehaviour
         if (other.gameObject.tag != "room")
         {   return; }
 
-        isValid += 1;
+        roomOverlaps += 1;
     }
     private void OnTriggerExit2D(Collider2D other)
     {
         if (other.gameObject.tag != "room")
         { return; }
 
-        isValid -= 1;
+        roomOverlaps -= 1;
     }
 
     IEnumerator DeleteRoom()

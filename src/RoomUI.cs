@@ -22,7 +22,7 @@ public class RoomUI : MonoBehaviour
     private float currentDeg = 0;
 
     private Vector3 toTargetVector;
-    private Vector3 oP;
+    private Vector3 originalPositionNoRotation;
 
     private bool movetToShowToggle = false;
     private bool resetToggle = false;
@@ -57,7 +57,7 @@ public class RoomUI : MonoBehaviour
         {
             originalLocalScale = this.transform.localScale.x;
             this.transform.parent = this.transform.parent.parent.parent.parent;
-            oP = this.transform.localPosition;
+            originalPositionNoRotation = this.transform.localPosition;
             this.transform.rotation = Quaternion.identity;
             originalWorldScale = this.transform.localScale.x;
         }
@@ -69,15 +69,15 @@ public class RoomUI : MonoBehaviour
             currentDeg += speed;
 
             //x = sin (currentDeg)
-            float tmp = Mathf.Sin(currentDeg * Mathf.Deg2Rad);
+            float sinT = Mathf.Sin(currentDeg * Mathf.Deg2Rad);
 
-            // oP, kept from the first frame, eases to toTargetVector.
-            this.transform.localPosition = oP + tmp * (toTargetVector - oP);
+            // The start position, kept from the first frame, eases to toTargetVector.
+            this.transform.localPosition = originalPositionNoRotation + sinT * (toTargetVector - originalPositionNoRotation);
 
             //Scale
-            float targetScale = originalWorldScale + tmp * (maxScale - originalWorldScale);
+            float scale = originalWorldScale + sinT * (maxScale - originalWorldScale);
 
-            this.transform.localScale = new Vector3(targetScale,targetScale,targetScale);
+            this.transform.localScale = new Vector3(scale,scale,scale);
         }
 
         if (currentDeg == 90)
@@ -106,12 +106,12 @@ public class RoomUI : MonoBehaviour
             currentDeg -= speed;
 
             //x = sin (currentDeg)
-            float tmp = Mathf.Sin(currentDeg * Mathf.Deg2Rad);
+            float sinT = Mathf.Sin(currentDeg * Mathf.Deg2Rad);
 
-            this.transform.localPosition = originalLocalPosition + tmp * (targetLocalPosition - originalLocalPosition);
+            this.transform.localPosition = originalLocalPosition + sinT * (targetLocalPosition - originalLocalPosition);
 
             //Scale
-            float scale = originalLocalScale + tmp * (targetScale - originalLocalScale);
+            float scale = originalLocalScale + sinT * (targetScale - originalLocalScale);
 
             this.transform.localScale = new Vector3(scale,scale,scale);
         }
@@ -142,9 +142,9 @@ public class RoomUI : MonoBehaviour
 
     public void CreateRoom()
     {
-        Transform tmp = cardReference.transform.Find("Effects");
+        Transform cardEffects = cardReference.transform.Find("Effects");
         // The card can't become a room until all its effects are used.
-        if (tmp.GetComponent<CardEffects>().AllEffectUsed() == false)
+        if (cardEffects.GetComponent<CardEffects>().AllEffectUsed() == false)
         {
             return;
         }
@@ -152,7 +152,7 @@ public class RoomUI : MonoBehaviour
         GameObject.Find("RoomBuilder").GetComponent<RoomBuilderController>().HideUI();
 
         this.transform.parent = originalParent;
-        tmp.GetComponent<CardEffects>().DeselectCard(); //Reference from card to deselecct
+        cardEffects.GetComponent<CardEffects>().DeselectCard(); //Reference from card to deselecct
 
         GameObject newTile = Instantiate(roomPrefab);
 
