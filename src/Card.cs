@@ -110,7 +110,7 @@ public class Card : MonoBehaviour
                 currentScaleDeg += scaleSpeed;
                 // The scale follows sin over 0..90 degrees, so growth eases out; with the defaults
                 // it peaks at originalScale + 0.5.
-                float newScale = originalScale + Mathf.Sin(Mathf.PI / 180 * (currentScaleDeg)) * maxScale;
+                float newScale = originalScale + Mathf.Sin(Mathf.Deg2Rad * currentScaleDeg) * maxScale;
                 transform.localScale = new Vector3(newScale, newScale, newScale);
             }
         } else {
@@ -118,7 +118,7 @@ public class Card : MonoBehaviour
             // 0.
             if(currentScaleDeg > 0){
                 currentScaleDeg -= scaleSpeed;
-                float newScale = originalScale + Mathf.Sin(Mathf.PI / 180 * (currentScaleDeg)) * maxScale;
+                float newScale = originalScale + Mathf.Sin(Mathf.Deg2Rad * currentScaleDeg) * maxScale;
                 transform.localScale = new Vector3(newScale, newScale, newScale);
             }
         }
@@ -136,7 +136,7 @@ public class Card : MonoBehaviour
         }
 
         transform.localPosition = new Vector3(
-            originalPosition + Mathf.Sin(Mathf.PI / 180 * (currentDeg)) * maxPosition,
+            originalPosition + Mathf.Sin(Mathf.Deg2Rad * currentDeg) * maxPosition,
             transform.localPosition.y,
             0
         );
@@ -151,7 +151,7 @@ public class Card : MonoBehaviour
             currentDeg += moveSpeed;
         }
         transform.localPosition = new Vector3(
-            originalPosition + Mathf.Sin(Mathf.PI / 180 * (currentDeg)) * maxPosition,
+            originalPosition + Mathf.Sin(Mathf.Deg2Rad * currentDeg) * maxPosition,
             transform.localPosition.y,
             0
         );

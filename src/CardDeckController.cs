@@ -107,7 +107,7 @@ public class CardDeckController : NetworkBehaviour
             
             transform.localPosition = new Vector3(
                 transform.localPosition.x,
-                originalDeckPosition + Mathf.Sin(Mathf.PI / 180 * (currentDeg)) * hideDeckPosition,
+                originalDeckPosition + Mathf.Sin(Mathf.Deg2Rad * currentDeg) * hideDeckPosition,
                 0
             );
         }
@@ -118,7 +118,7 @@ public class CardDeckController : NetworkBehaviour
             
             transform.localPosition = new Vector3(
                 transform.localPosition.x,
-                originalDeckPosition + Mathf.Sin(Mathf.PI / 180 * (currentDeg)) * hideDeckPosition,
+                originalDeckPosition + Mathf.Sin(Mathf.Deg2Rad * currentDeg) * hideDeckPosition,
                 0
             );
         }
@@ -182,7 +182,7 @@ public class CardDeckController : NetworkBehaviour
             // The heights trace half a sine arc, so the middle card sits highest. The 180/(n-1) is
             // integer division, so 4 cards use 60 degrees per step.
             float yPos = numberOfCards == 1 ? 0 :
-            Mathf.Sin(Mathf.PI / 180 * (180 / (numberOfCards - 1)) * i) * heighDisplacement;
+            Mathf.Sin(Mathf.Deg2Rad * (180 / (numberOfCards - 1)) * i) * heighDisplacement;
             float zRot = (maxRotationAngle / 2) + -currentRotation * i;
             cardsReference[i].GetComponent<Card>().SetPosition(new Vector3(xPos, yPos, 0));
             cardsReference[i].transform.rotation = Quaternion.Euler(new Vector3(0,0, zRot));

@@ -65,7 +65,7 @@ public class EffectUI : MonoBehaviour
 
         if(currentDeg < 90) {
             currentDeg += speed;
-            float sinT = Mathf.Sin(Mathf.PI / 180 * (currentDeg));
+            float sinT = Mathf.Sin(Mathf.Deg2Rad * currentDeg);
             transform.localPosition = originalPositionNoRotation + sinT * (toTargetVector - originalPositionNoRotation);
             float currentScale = originalWorldScale 
                 + sinT * (maxScale - originalWorldScale);
@@ -93,7 +93,7 @@ public class EffectUI : MonoBehaviour
 
         if(currentDeg > 0) {
             currentDeg -= speed;
-            float sinT = Mathf.Sin(Mathf.PI / 180 * (currentDeg));
+            float sinT = Mathf.Sin(Mathf.Deg2Rad * currentDeg);
             transform.localPosition = originalLocalPosition + sinT * (targetLocalPosition - originalLocalPosition);
             float currentScale = originalLocalScale 
                 + sinT * (targetScale - originalLocalScale);

@@ -15,7 +15,7 @@ public class Intro : MonoBehaviour
         // The fade advances per frame, not per second, so it takes about 1800 frames to go from 0
         // to 180 degrees.
         currentDeg += 0.1f;
-        float opacity = Mathf.Sin(Mathf.PI / 180 * (currentDeg));
+        float opacity = Mathf.Sin(Mathf.Deg2Rad * currentDeg);
         introSequence[index].GetComponent<Image>().color = new Color(1,1,1,opacity);
         // Each slide fades in and then out over sin 0..180, then advances; clicking or pressing
         // space skips ahead.

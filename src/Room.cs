@@ -184,7 +184,7 @@ public class Room : NetworkBehaviour
                 Destroy(entrance.GetComponent<EntranceMaker>());
             }
 
-            for (int i = 0; i < 9; i++){
+            for (int i = 0; i < effectsType.Length; i++){
                 Debug.Log(effectsType[i]);
             }
 
