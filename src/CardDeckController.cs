@@ -183,7 +183,7 @@ public class CardDeckController : NetworkBehaviour
             // integer division, so 4 cards use 60 degrees per step.
             float yPos = numberOfCards == 1 ? 0 :
             Mathf.Sin(Mathf.Deg2Rad * (180 / (numberOfCards - 1)) * i) * heighDisplacement;
-            float zRot = (maxRotationAngle / 2) + -currentRotation * i;
+            float zRot = (maxRotationAngle / 2) - currentRotation * i;
             cardsReference[i].GetComponent<Card>().SetPosition(new Vector3(xPos, yPos, 0));
             cardsReference[i].transform.rotation = Quaternion.Euler(new Vector3(0,0, zRot));
         }

@@ -123,7 +123,6 @@ public class EffectUI : MonoBehaviour
 
     public void OnRelease()
     {
-      if(latchIndex == -1) transform.position = latchPosition;
       transform.position = latchPosition;
     }
 

@@ -200,6 +200,6 @@ public class RoomUI : MonoBehaviour
         if (cardType == 0) return "Tiles";
         if (cardType == 1) return "Effects";
 
-        return ("Unknown");
+        return "Unknown";
     }
 }
